@@ -1,0 +1,9 @@
+namespace Valdeto.Selrazo.Models.Api
+{
+    /// <summary>
+    /// Запрос на удаление рискового события
+    /// </summary>
+    public class RiskDeletePostRequest : ModelIdHash
+    {
+    }
+}

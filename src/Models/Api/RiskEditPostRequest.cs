@@ -1,0 +1,25 @@
+using System;
+
+namespace Valdeto.Selrazo.Models.Api
+{
+    /// <summary>
+    /// Запрос на изменение рискового события
+    /// </summary>
+    public class RiskEditPostRequest : ModelIdHash
+    {
+        /// <summary>
+        /// Идентификатор риска
+        /// </summary>
+        public int VocRiskId { get; set; }
+
+        /// <summary>
+        /// Дата совершения
+        /// </summary>
+        public DateTime DateRisk { get; set; }
+
+        /// <summary>
+        /// Дата выявления
+        /// </summary>
+        public DateTime DateDetect { get; set; }
+    }
+}
