@@ -948,9 +948,7 @@ namespace Valdeto.Selrazo
                         }
 
                         // The depository table and the combined depository/special-depository
-                        // table are mutually exclusive by StatSpecdep. The combined case also
-                        // shows gbRiskDepo, though lstRiskDepo is not rebound there, so it may
-                        // keep rows from an earlier report.
+                        // table are mutually exclusive by StatSpecdep.
                         if (_modelResponse.StatDepo != null
                                 && _modelResponse.StatSpecdep == null)
                         {
@@ -966,7 +964,6 @@ namespace Valdeto.Selrazo
                             lstRiskDepoSD.BeginInit();
                             lstRiskDepoSD.ItemsSource = _listRisk;
                             lstRiskDepoSD.EndInit();
-                            gbRiskDepo.Visibility = Visibility.Visible;
                             gbRiskDepoSD.Visibility = Visibility.Visible;
                         }
 
