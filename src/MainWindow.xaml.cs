@@ -712,9 +712,9 @@ namespace Valdeto.Selrazo
 
                     for (int i = 0; i < _modelResponse.List.Count; i++)
                     {
-                        // The classifier must already be loaded. _voc comes from sign-in, and a
-                        // risk missing from it is silently dropped from the report.
-                        var _vocRisk = _voc.ListVocRisk.Where(x => x.VocRiskId == _modelResponse.List[i].VocRiskId).FirstOrDefault();
+                        // _voc comes from sign-in. A risk missing from it, or every risk when the
+                        // classifier failed to load, is silently dropped from the report.
+                        var _vocRisk = _voc?.ListVocRisk?.Where(x => x.VocRiskId == _modelResponse.List[i].VocRiskId).FirstOrDefault();
                         if (_vocRisk != null
                             && _vocRisk.VocRiskKindId > 0
                             && _vocRisk.VocRiskKindSubId > 0)
